@@ -1,0 +1,6 @@
+namespace Telvalin.Tabulate
+{
+    class PRNG
+    {
+    }
+}
