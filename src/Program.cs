@@ -330,11 +330,11 @@ namespace Telvalin.Tabulate
                 sb.Append(Environment.NewLine);
             }
             string mt = sb.ToString();
-            // The stream is never closed. The data is written and flushed when Exit runs its
-            // finalizers, so nothing after the Write may rely on the file being complete.
+            // The stream is closed before Exit, which runs no finalizers, so the file is complete.
             var g = new FileStream(manageTextPath, FileMode.Create);
             byte[] mt_byte = System.Text.Encoding.UTF8.GetBytes(mt);
             g.Write(mt_byte, 0, mt_byte.Length);
+            g.Close();
             // Creating the default file exits with 1 and draws no numbers; the next run finds the
             // file.
             Environment.Exit(1);
