@@ -185,6 +185,9 @@ namespace Telvalin.Tabulate
                     case "-ps":
                         prng = 4;
                         continue;
+                    case "-pw":
+                        prng = 5;
+                        continue;
                     case "-px":
                         prng = 6;
                         continue;

@@ -45,6 +45,15 @@ namespace Telvalin.Tabulate
             RandomBase random;
             switch (prng)
             {
+                case 3:
+                    random = new RanrotB(s);
+                    break;
+                case 4:
+                    random = new SFMT(s, MTPeriodType.MT19937);
+                    break;
+                case 5:
+                    random = new Well(s);
+                    break;
                 case 6:
                     random = new Xorshift(s);
                     break;
