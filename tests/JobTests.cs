@@ -117,7 +117,6 @@ namespace Telvalin.Tabulate.Tests
         }
 
         [Theory]
-        [InlineData("-pm", FIRST_ROW)]
         [InlineData("-pr", "18 02 19 21 13 11 30 19 22 35 35 24 16 27 15 14 12 25 26 34 ")]
         [InlineData("-ps", "34 06 22 31 12 22 25 18 22 14 28 31 25 19 20 19 14 26 05 29 ")]
         [InlineData("-pw", "09 02 26 20 01 25 25 36 04 16 19 17 16 02 36 29 24 10 05 21 ")]

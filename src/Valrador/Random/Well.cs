@@ -1,5 +1,3 @@
-using System;
-
 namespace Telvalin.Tabulate.Valrador.Random
 {
     /// <summary>
