@@ -82,16 +82,16 @@ namespace Telvalin.Tabulate
 
         #region readManageText
         /// <summary>
-        /// The FileStream is opened before the try, so an exception from the open is not caught by
-        /// these handlers. A file shorter than nine lines leaves the remaining defaults in place;
-        /// stringArrayToValues can still throw on a line that is not a number.
+        /// The file is opened for reading inside the try, so a missing, locked or read-only file
+        /// goes to these handlers too. A file shorter than nine lines leaves the remaining defaults
+        /// in place; stringArrayToValues can still throw on a line that is not a number.
         /// </summary>
         private bool readManageText()
         {
             m[0] = FULL_PATH_NAME;
-            var fs = new FileStream(FULL_PATH_NAME, FileMode.Open);
             try
             {
+                var fs = new FileStream(FULL_PATH_NAME, FileMode.Open, FileAccess.Read);
                 // Code page 65001 is UTF-8.
                 var sr = new StreamReader(fs, System.Text.Encoding.GetEncoding(65001));
                 for (int i = 1; i <= MANAGE_TEXT_LINE_COUNT; i++)

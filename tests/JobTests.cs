@@ -145,6 +145,14 @@ namespace Telvalin.Tabulate.Tests
             string missing = managed(f + "/missing/");
             Assert.Equal(1, run(missing).code);
             Assert.Equal("r.createBeldadexText(" + f + "/missing/beldadex.txt, 1, true)", File.ReadAllText(Path.Combine(missing, "error.txt")));
+            // A locked manage.txt is reported in error.txt, and -r, which needs no path, still draws.
+            string locked = managed();
+            using (new FileStream(locked + "\\manage.txt", FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                var r = run(locked, "-r", "-k1");
+                Assert.Equal((0, 1025), (r.code, r.output.Length));
+            }
+            Assert.StartsWith("System.IO.IOException e4", File.ReadAllText(Path.Combine(locked, "error.txt")));
         }
     }
 }
