@@ -28,6 +28,7 @@ namespace Telvalin.Tabulate.Tests
         public void mersenneTwisterGivesKnownAnswers()
         {
             Assert.Equal(3499211612u, new MersenneTwister(5489).NextUInt32());
+            Assert.InRange(new MersenneTwister(5489).NextDouble(), 0.0, 1.0);
             Assert.Equal(new uint[] { 545331265, 2211535594, 4152021490, 3857419313, 1118735928 }, draws(new MersenneTwister(123456), 5));
         }
 

@@ -64,10 +64,11 @@ namespace Telvalin.Tabulate.Valrador.Random
 
         public virtual double NextDouble()
         {
-            uint num = this.NextUInt32();
-            uint num2 = this.NextUInt32();
-            double num3 = num * 4096.0 + num2;
-            return num3 / (4194304.0);
+            // 27 bits of the first draw and 26 of the second make a 53-bit fraction in [0, 1).
+            uint num = this.NextUInt32() >> 5;
+            uint num2 = this.NextUInt32() >> 6;
+            double num3 = num * 67108864.0 + num2;
+            return num3 / (9007199254740992.0);
         }
 
     }
