@@ -46,7 +46,7 @@ namespace Telvalin.Tabulate
         public override bool ending(bool csv)
         {
 
-            if(csv)
+            if(csv && itemCount > 0)
             {
 
                 // Pads the partial row with empty fields up to FIELD_COUNT so every row has the

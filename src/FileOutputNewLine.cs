@@ -12,13 +12,13 @@ namespace Telvalin.Tabulate
         private string pathName;
         private System.Text.StringBuilder os;
         /// <summary>
-        /// In CSV mode, pads the current row with empty fields up to FIELD_COUNT. The do-while adds
-        /// at least one separator, even when the row has just been closed with itemCount 0.
+        /// In CSV mode, pads a partial row with empty fields up to FIELD_COUNT. A row that has just
+        /// been closed (itemCount 0) gets no padding, only the new line that text mode ends with.
         /// FileMode.Create replaces any existing file.
         /// </summary>
         public override bool ending(bool csv)
         {
-            if (csv)
+            if (csv && itemCount > 0)
             {
                 do
                 {
