@@ -62,13 +62,7 @@ namespace Telvalin.Tabulate
 
         public Beldadex(){
             string currentDirectory = Directory.GetCurrentDirectory();
-            string[] ds = {"",
-                           "",
-                           "",
-                           ""};
-            var d = ds;
-
-            d = driveDirectoryBase(currentDirectory);
+            string[] d = driveDirectoryBase(currentDirectory);
             string root = d[1];
             if (currentDirectory == root)
             {
@@ -134,8 +128,7 @@ namespace Telvalin.Tabulate
         /// </summary>
         private string[] driveDirectoryBase(string s)
         {
-            string[] hexatetra = { "", "", "", "" };
-            string[] p = hexatetra;
+            string[] fourStrings = { "", "", "", "" };
             int pathLength = s.Length;
 
             string separator = "\\";
@@ -164,24 +157,22 @@ namespace Telvalin.Tabulate
             }
             if (cp == pathLength)
             {
-                return p;
+                return fourStrings;
             }
-            int d_0 = cp + 1;
-            driveDirectoryBase[1] = s.Substring(0, d_0);
-            int b_0;
-            cp = b_0 = cp + 1;
-            int b = b_0;
+            driveDirectoryBase[1] = s.Substring(0, cp + 1);
+            int lastStart;
+            cp = lastStart = cp + 1;
+            int middleStart = lastStart;
             for (; cp < pathLength; cp++)
             {
                 character = s.Substring(cp, 1);
                 if (character == separator)
                 {
-                    cp = b_0 = cp + 1;
+                    cp = lastStart = cp + 1;
                 }
             }
-            int d = b_0 - b;
-            driveDirectoryBase[2] = s.Substring(b, d);
-            driveDirectoryBase[3] = s.Substring(b_0);
+            driveDirectoryBase[2] = s.Substring(middleStart, lastStart - middleStart);
+            driveDirectoryBase[3] = s.Substring(lastStart);
             return driveDirectoryBase;
         }
         #endregion

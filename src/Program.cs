@@ -18,7 +18,6 @@ namespace Telvalin.Tabulate
                                     "",
                                     "",
                                     ""};
-            var fourStringArray = fourStrings;
             int pathLength = s.Length;
 
             string separator = "\\";
@@ -49,28 +48,26 @@ namespace Telvalin.Tabulate
             }
             if (cp == pathLength)
             {
-                return fourStringArray;
+                return fourStrings;
             }
-            int d_0 = cp + 1;
-            driveDirectoryBase[1] = s.Substring(0, d_0);
-            int b_0;
-            cp = b_0 = cp + 1;
-            int b = b_0;
-            // b_0 moves to just past each later separator, so when the loop ends it marks where
-            // the last segment starts.
+            driveDirectoryBase[1] = s.Substring(0, cp + 1);
+            int lastStart;
+            cp = lastStart = cp + 1;
+            int middleStart = lastStart;
+            // lastStart moves to just past each later separator, so when the loop ends it marks
+            // where the last segment starts.
             for (; cp < pathLength; cp++)
             {
                 character = s.Substring(cp, 1);
                 if (character == separator)
                 {
-                    cp = b_0 = cp + 1;
+                    cp = lastStart = cp + 1;
                 }
             }
-            // Length of the middle part. It is zero when only the root separator is present, e.g.
-            // "C:\work" gives middle "" and last "work".
-            int d = b_0 - b;
-            driveDirectoryBase[2] = s.Substring(b, d);
-            driveDirectoryBase[3] = s.Substring(b_0);
+            // The middle part is empty when only the root separator is present, e.g. "C:\work"
+            // gives middle "" and last "work".
+            driveDirectoryBase[2] = s.Substring(middleStart, lastStart - middleStart);
+            driveDirectoryBase[3] = s.Substring(lastStart);
             return driveDirectoryBase;
         }
         #endregion
@@ -281,16 +278,10 @@ namespace Telvalin.Tabulate
             string currentDirectory = Directory.GetCurrentDirectory();
 
             #region manage
-            string[] dd = {"",
-                           "",
-                           "",
-                           ""};
-            var dd_0 = dd;
-
             // Only the root element is used. For a directory that is itself a root such as "C:\",
             // the path already ends in a separator, so none is added.
-            dd_0 = driveDirectoryBase(currentDirectory);
-            string root = dd_0[1];
+            string[] dd = driveDirectoryBase(currentDirectory);
+            string root = dd[1];
             string manageTextPath;
             if (currentDirectory == root)
             {
@@ -324,12 +315,11 @@ namespace Telvalin.Tabulate
                           "400",
                           "123456",
                           "2147483647"};
-            var f = e;
 
             var sb = new System.Text.StringBuilder();
             for (int i = 1; i <= 9; i++)
             {
-                sb.Append(f[i]);
+                sb.Append(e[i]);
                 sb.Append(Environment.NewLine);
             }
             string mt = sb.ToString();
