@@ -75,7 +75,7 @@ namespace Telvalin.Tabulate
         /// </summary>
         public bool trimmed_sequence()
         {
-            trimmed_sequence_length = f.Length - 1;
+            trimmed_sequence_length = f.Length - TRIMMING;
             pt = f.Substring(0, trimmed_sequence_length);
             trimmed = true;
             int span_w = trailingNumbers(pt);

@@ -228,14 +228,14 @@ namespace Telvalin.Tabulate
                 j = p.IndexOf("-i");
                 if (j >= 0)
                 {
-                    Numbered p_g = new Numbered(p);
+                    Numbered p_i = new Numbered(p);
                     // For "-i1-37" the trailing digits are 37, the upper bound. trimmed_sequence
                     // then drops the "-" and reads the digits before it, 1, as the lower bound.
-                    interval_1 = p_g.number();
-                    if (p_g.trimmed_sequence())
+                    interval_1 = p_i.number();
+                    if (p_i.trimmed_sequence())
                     {
-                        interval_0 = p_g.subnumber();
-                        if ("-i" == p_g.parameter()) { continue; }
+                        interval_0 = p_i.subnumber();
+                        if ("-i" == p_i.parameter()) { continue; }
                     }
                     // Reached for any malformed -i; both bounds go back to 1..37, which also
                     // undoes an earlier -6, -7 or -m.
