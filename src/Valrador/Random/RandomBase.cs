@@ -18,16 +18,16 @@ namespace Telvalin.Tabulate.Valrador.Random
         public virtual ulong NextUInt64()
         {
             // The first draw fills the high 32 bits and the second fills the low 32 bits.
-            ulong num = (ulong)((ulong)this.NextUInt32() << 32);
+            ulong num = (ulong)this.NextUInt32() << 32;
             uint num2 = this.NextUInt32();
-            return num | (ulong)num2;
+            return num | num2;
         }
 
         public virtual long NextInt64()
         {
-            ulong num = (ulong)((ulong)this.NextUInt32() << 32);
+            ulong num = (ulong)this.NextUInt32() << 32;
             uint num2 = this.NextUInt32();
-            return (long)(num | (ulong)num2);
+            return (long)(num | num2);
         }
 
         public virtual void NextBytes(byte[] buffer)
